@@ -1,0 +1,47 @@
+using System;
+using System.Text;
+using System.IO;
+
+namespace SACService
+{
+    class MyLog
+    {
+        public static string LogPath
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Write log.
+        /// </summary>
+        /// <param name="message">Message.</param>
+        public static void WriteLog(string message)
+        {
+            while (true)
+            {
+                try
+                {
+                    if (string.IsNullOrEmpty(LogPath))
+                        break;
+
+                    FileInfo fileInfo = new FileInfo(LogPath);
+                    if (!fileInfo.Directory.Exists)
+                        fileInfo.Directory.Create();
+
+                    string logMessage = string.Format(@"({0}) {1:yyyy/MM/dd HH:mm:ss} => {2}",
+                        System.Diagnostics.Process.GetCurrentProcess().Id.ToString(), DateTime.Now, message);
+
+                    logMessage += Environment.NewLine;
+
+                    File.AppendAllText(LogPath, logMessage, Encoding.Unicode);
+                }
+                catch
+                {
+                    continue;
+                }
+                break;
+            }
+        }
+    }
+}
