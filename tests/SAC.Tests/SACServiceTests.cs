@@ -103,7 +103,8 @@ public class SACServiceTests : IDisposable
     public void StopEndsBothPipeThreadsAndTheQueueWorker()
     {
         m_Service.Start();
-        WaitForLog("Wait For Connection");
+        for (int i = 0; i < 100 && CountOf(Log(), "Wait For Connection") < 2; i++)
+            Thread.Sleep(100);
         m_Service.StopService();
         WaitForLog(">>> Quit MyPipeWorker.");
         WaitForLog(">>> Quit MyQueueWorker.");
