@@ -138,6 +138,12 @@ namespace LibJson
         [JsonProperty(PropertyName = "NVMDATA_PadLife")] public UInt32 NVMDATA_PadLife;
         [JsonProperty(PropertyName = "NVMDATA_ReverseRollerLife")] public UInt32 NVMDATA_ReverseRollerLife;
         [JsonProperty(PropertyName = "NVMDATA_PickupRollerLife")] public UInt32 NVMDATA_PickupRollerLife;
+        [JsonProperty(PropertyName = "NVMDATA_ERPSettingTime")] public UInt32 NVMDATA_ERPSettingTime;
+        [JsonProperty(PropertyName = "NVMDATA_ADFRollerLife")] public UInt32 NVMDATA_ADFRollerLife;
+        [JsonProperty(PropertyName = "NVMDATA_FrictionRollerCount")] public UInt32 NVMDATA_FrictionRollerCount;
+        [JsonProperty(PropertyName = "NVMDATA_FrictionRollerLife")] public UInt32 NVMDATA_FrictionRollerLife;
+        [JsonProperty(PropertyName = "NVMDATA_LowInkCartridgeWarning")] public UInt32 NVMDATA_LowInkCartridgeWarning;
+        [JsonProperty(PropertyName = "NVMDATA_CleanCounter")] public UInt32 NVMDATA_CleanCounter;
 
     }
 }

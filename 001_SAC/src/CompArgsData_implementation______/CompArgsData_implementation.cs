@@ -363,13 +363,15 @@ namespace CompArgsData_implementation______
           }
           
           // The first token is the quoted file name and is skipped. Only the options are parsed.
-          this.State.HelpForm.ep = CompArgsData.CompArgsData.ParseArgs(System.Linq.Enumerable.Skip<string>(ExprParser_implementation______.ExprParser_implementation______.SmartSplit(resBox.Text, " ", -1), 1));
-          // Setting these check boxes fires ResetRes, which rewrites the text in canonical form.
+          MiscData.ExecParams ep = CompArgsData.CompArgsData.ParseArgs(System.Linq.Enumerable.Skip<string>(ExprParser_implementation______.ExprParser_implementation______.SmartSplit(resBox.Text, " ", -1), 1));
+          this.State.HelpForm.ep = ep;
+          // Setting these check boxes fires ResetRes, which rewrites the text in canonical form
+          // (and HelpForm.ep from the boxes set so far, so the parsed values are kept in ep).
           // The caret is then restored below.
-          ArgBox.GetBox("!conf").cb.Checked = this.State.HelpForm.ep.help_conf;
-          ArgBox.GetBox("!debug").cb.Checked = this.State.HelpForm.ep.debug;
-          ArgBox.GetBox("!lib_m").cb.Checked = this.State.HelpForm.ep.lib_mode;
-          ArgBox.GetBox("!supr").cb.Checked = this.State.HelpForm.ep.SupprIO;
+          ArgBox.GetBox("!conf").cb.Checked = ep.help_conf;
+          ArgBox.GetBox("!debug").cb.Checked = ep.debug;
+          ArgBox.GetBox("!lib_m").cb.Checked = ep.lib_mode;
+          ArgBox.GetBox("!supr").cb.Checked = ep.SupprIO;
           
           if (resBox.SelectionStart == 0) 
           {
