@@ -96,6 +96,7 @@ public class SACServiceTests : IDisposable
         finally
         {
             m_Service.StopService();
+            WaitForLog(">>> Quit MyPipeWorker.");
         }
     }
 

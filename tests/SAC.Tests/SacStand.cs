@@ -7,8 +7,8 @@ using SAC;
 using CPublic = SAC.CPublic;
 
 /// <summary>
-/// SAC's settings on folders of the tests' own (XDG_CONFIG_HOME, HOME), and the management-server
-/// stand-in on a free port of 127.0.0.1.
+/// SAC's settings on folders of the tests' own (XDG_CONFIG_HOME; the download folder), and the
+/// management-server stand-in on a free port of 127.0.0.1.
 /// </summary>
 static class SacStand
 {
@@ -23,8 +23,6 @@ static class SacStand
     {
         Stand.Init();
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
-        Environment.SetEnvironmentVariable("HOME", Path.Combine(Root, "home"));
-        Environment.SetEnvironmentVariable("SAC_STUB_LOG", Path.Combine(Root, "stubs.log"));
         Directory.CreateDirectory(Path.GetDirectoryName(SacIni));
         Directory.CreateDirectory(Updates);
         AppDomain.CurrentDomain.ProcessExit += (s, e) => StopServer();
@@ -47,14 +45,21 @@ static class SacStand
     public static void Load(string enable = "true", string extra = "")
     {
         if (Port == null) Port = FreePort();
+        Environment.SetEnvironmentVariable("SAC_STUB_LOG", Path.Combine(Root, "stubs.log"));
         File.WriteAllText(SacIni, string.Format("[setting]\nlog=1\n[Server]\nIP=127.0.0.1\nPort={0}\nEnable={1}\nPingServerTime=1\nSendServerTime=1\nDownloadInfoTime=1\n{2}", Port, enable, extra));
         CPublic.LoadSetting();
+        // Mono reads the home folder once: downloads go to a folder of the tests'.
+        Settings.m_DownloadFolder = Path.Combine(Root, "downloads");
         CPublic.RunSetting();
     }
 
+    /// <summary>
+    /// Starts the server anew, with nothing received yet.
+    /// </summary>
     public static void StartServer(bool encrypt = false)
     {
         StopServer();
+        if (Directory.Exists(ServerData)) Directory.Delete(ServerData, true);
         string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MgmtServer.exe");
         m_Server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1} --data \"{2}\" --updates \"{3}\" --user admin:secret{4}",
             exe, Port, ServerData, Updates, encrypt ? " --encrypt" : "")) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });

@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// Runs the tests on a registry and scanner folder of their own (MONO_REGISTRY_PATH,
 /// SAC_SCANNER_DIR) and plugs stand-in scanners in and out with stubs/tools/sac-scanner.
@@ -13,7 +15,7 @@ static class Stand
     static Stand()
     {
         Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "registry"));
-        Environment.SetEnvironmentVariable("SAC_SCANNER_DIR", Path.Combine(Root, "Scanners"));
+        Environment.SetEnvironmentVariable("SAC_SCANNER_DIR", Path.Combine(Root, "scanners"));
     }
 
     public static void Init() { }
