@@ -43,7 +43,8 @@ typedef struct {
     char Reserved1[64];
 } DEVICEABILITY_VER200;
 
-/* The counters and serial shared by every NVM layout, from PadScanCount to PowerOnTime. */
+/* The counters and serial shared by every NVM layout, from PadScanCount to PowerOnTime; also
+   the layout of NVMDATA (protocol 100), whose last fields have other names. */
 typedef struct {
     uint32_t PadScanCount, ADFSingleModeScanCount, ADFDuplexModeScanCount, FletbedScanCount;
     uint16_t Edges[6], BornMonth, BornDay, BornYear, FirstScanMonth, FirstScanDay, FirstScanYear,
@@ -89,22 +90,6 @@ typedef struct {
     char Reserved[3];
 } SCANNERABILITYEX;
 
-/* NVMDATA (protocol 100): NVM_BODY with AutoFeed in place of Reserved, then FunctionCode.. */
-typedef struct {
-    uint32_t PadScanCount, ADFSingleModeScanCount, ADFDuplexModeScanCount, FletbedScanCount;
-    uint16_t Edges[6], BornMonth, BornDay, BornYear, FirstScanMonth, FirstScanDay, FirstScanYear,
-        VerticalMagnification, HorizontalMagnification;
-    uint8_t CCDType, ScanSpeed;
-    char SN[24];
-    uint16_t PowerSavingTime;
-    uint8_t AutoFeed;
-    uint32_t RollerCount, MultifeedCount, JamCount;
-    uint8_t ReserveForFirmware;
-    char IdentifyInfo[16], FormalName[16];
-    uint8_t FunctionCode, PreFeed, PreFeedTime, ButtonNumber;
-    uint16_t PowerOffTime;
-    uint32_t PrintOutCount;
-} NVMDATA;
 #pragma pack(pop)
 
 typedef struct { char key[64], value[128]; } entry;
@@ -193,15 +178,12 @@ int GetScannerAbilityEx(SCANNERABILITYEX *a)
     return 1;
 }
 
-int ReadNvmData(NVMDATA *n)
+int ReadNvmData(NVM_BODY *n)
 {
     device d;
-    NVM_BODY b;
     load_device(&d);
     memset(n, 0, sizeof *n);
-    memset(&b, 0, sizeof b);
-    fill_body(&d, &b);
-    memcpy(n, &b, sizeof b - 4);   /* the layouts agree up to PowerOffTime */
+    fill_body(&d, n);
     return 1;
 }
 
