@@ -130,6 +130,8 @@ public class MainFormTests : IDisposable
             Assert.True(Events().Contains("Update: " + name + " installed: True"), string.Join("\n", Events()));
         Assert.Equal("2.0.0.0", SAC.CPublic.CheckVer(m_Form.m_Scanner.m_ScannerList["MW200_W1"].m_InstInfo.RegPath));
         Assert.Equal("1.1", SAC.CPublic.CheckVer(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\SAC Viewer"));
+        Assert.Equal("1.1", m_Form.m_PC.m_PCInfo.InstApList["SAC Viewer"].DisplayVersion);
+        Assert.Equal("2.0.0.0", m_Form.m_Scanner.m_ScannerList["MW200_W1"].m_InstInfo.DisplayVersion);
         string stubs = File.ReadAllText(Path.Combine(SacStand.Root, "stubs.log"));
         Assert.Contains("msiexec /i", stubs);
         Assert.Contains("a+update.bat", stubs);

@@ -16,7 +16,7 @@ static class SacStand
     public static readonly string SacIni = Path.Combine(Root, "config", "SAC", "SAC.ini");
     public static readonly string ServerData = Path.Combine(Root, "server");
     public static readonly string Updates = Path.Combine(Root, "updates");
-    public static string Port;
+    public static readonly string Port = FreePort();
     static Process m_Server;
 
     static SacStand()
@@ -44,7 +44,6 @@ static class SacStand
     /// </summary>
     public static void Load(string enable = "true", string extra = "")
     {
-        if (Port == null) Port = FreePort();
         Environment.SetEnvironmentVariable("SAC_STUB_LOG", Path.Combine(Root, "stubs.log"));
         File.WriteAllText(SacIni, string.Format("[setting]\nlog=1\n[Server]\nIP=127.0.0.1\nPort={0}\nEnable={1}\nPingServerTime=1\nSendServerTime=1\nDownloadInfoTime=1\n{2}", Port, enable, extra));
         CPublic.LoadSetting();

@@ -262,6 +262,8 @@ namespace SAC
                     continue;
 
                 bResult = Install(m_Item, m_SavePath);
+                m_PC = new PC();
+                m_Scanner.GetScannerList();
                 AddEvent("Update", string.Format("{0} ({1}) installed: {2}", m_Item.Name, m_Item.FileType, bResult), !bResult);
             }
         }
