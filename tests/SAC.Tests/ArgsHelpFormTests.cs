@@ -27,7 +27,8 @@ public class ArgsHelpFormTests
                 catch (Exception ex) { error = ex; ArgBox.HelpForm.done = true; ArgBox.HelpForm.Close(); }
             };
             Application.Idle += idle;
-            form = new ArgsHelpForm(ep, "my script.sac", command);
+            try { form = new ArgsHelpForm(ep, "my script.sac", command); }
+            catch (Exception ex) { error = ex; }
         });
         ui.SetApartmentState(ApartmentState.STA);
         ui.Start();
@@ -72,5 +73,9 @@ public class ArgsHelpFormTests
         Assert.True(form.ep.lib_mode);
         Assert.True(form.ep.SupprIO);
         Assert.False(form.ep.debug);
+
+        // The same process opens the dialog again after Run.
+        form = Show(new MiscData.ExecParams(), "\"my script.sac\" !supr", f => f.RunButton.PerformClick());
+        Assert.True(form.ep.SupprIO);
     }
 }

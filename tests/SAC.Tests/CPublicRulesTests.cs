@@ -99,10 +99,10 @@ public class CPublicRulesTests
 
         string dir = Path.Combine(Stand.Root, "crypto");
         Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "plain.json"), "{\"JobID\":\"J1\"}");
+        File.WriteAllText(Path.Combine(dir, "plain.json"), "{\"JobID\":\"J1\",\"UserName\":\"張三\"}");
         CryptoService.AesEnpryptFile(Path.Combine(dir, "plain.json"), Path.Combine(dir, "enc.txt"));
         CryptoService.AesDecryptFile(Path.Combine(dir, "enc.txt"), Path.Combine(dir, "back.json"));
-        Assert.Equal("{\"JobID\":\"J1\"}", File.ReadAllText(Path.Combine(dir, "back.json")));
+        Assert.Equal("{\"JobID\":\"J1\",\"UserName\":\"張三\"}", File.ReadAllText(Path.Combine(dir, "back.json")));
     }
 
     [Fact]
@@ -110,6 +110,7 @@ public class CPublicRulesTests
     {
         InfoItem a = new InfoItem { Tag = 1, Type = "AP", Model = "AV600", SN = "1", RegPath = "x" };
         Assert.True(a.Equals(new InfoItem { Tag = 1, Type = "AP", Model = "AV600", SN = "2" }));
+        Assert.Contains(new InfoItem { Tag = 1, Type = "AP", Model = "AV600", SN = "2" }, new System.Collections.Generic.HashSet<InfoItem> { a });
         Assert.False(a.Equals(new InfoItem { Tag = 2, Type = "AP", Model = "AV600" }));
         Assert.False(a.Equals(new InfoItem { Tag = 1, Type = "ap", Model = "AV600" }));
         Assert.False(a.Equals("AP"));

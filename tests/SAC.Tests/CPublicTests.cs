@@ -167,6 +167,8 @@ public class CPublicTests : IDisposable
 
         Assert.True(CPublic.SendScannerEventlog2Server(Settings.m_ServerIP, Settings.m_ServerPort, m_PC, m_Scanner, "SQ100_P2", out message), message);
         Assert.Equal("SQ100", JsonConvert.DeserializeObject<MyEventLog>(SacStand.Received("scanner_eventlog")).Model);
+        Assert.True(CPublic.SendScannerJob2Server("{\"JobID\":\"J7\",\"UserName\":\"張三\"}", out message), message);
+        Assert.Contains("張三", SacStand.Received("scanner_job"));
         Assert.False(CPublic.ApiLogin(Settings.m_ServerIP, Settings.m_ServerPort, "admin", "wrong", out message));
         Assert.Equal("Invalid name or password", message);
     }
@@ -184,5 +186,10 @@ public class CPublicTests : IDisposable
         Assert.Contains("=> hello log", File.ReadAllText(Path.Combine(SacStand.Root, "one.log"), Encoding.Unicode));
         string dated = Path.Combine(Settings.m_SacLogFolder.Replace('\\', '/'), DateTime.Now.ToString("yyyy_MM"), DateTime.Now.ToString("yyyy-MM-dd") + ".txt");
         Assert.Contains("=> hello log", File.ReadAllText(dated, Encoding.Unicode));
+
+        // A file where the log's folder should be: the write is given up, not tried for ever.
+        EventLog.FilePath = Path.Combine(SacStand.Root, "one.log", "two.log");
+        Assert.True(System.Threading.Tasks.Task.Run(() => EventLog.Write("lost")).Wait(10000));
+        EventLog.FilePath = null;
     }
 }

@@ -342,7 +342,8 @@ namespace CompArgsData_implementation______
         
         // Sized for Length+1 'W' characters, the wide glyph, plus about 3% more. For 30 characters
         // the box gets 31 W widths × 31/30.
-        resBox.Size = resBox.CreateGraphics().MeasureString(PABCSystem.PABCSystem.alm('W', resBox.Text.Length + 1), resBox.Font).ToSize();
+        using (System.Drawing.Graphics g = resBox.CreateGraphics())
+        resBox.Size = g.MeasureString(PABCSystem.PABCSystem.alm('W', resBox.Text.Length + 1), resBox.Font).ToSize();
         
         resBox.Width = resBox.Width + resBox.Width / 30;
         
@@ -402,7 +403,7 @@ namespace CompArgsData_implementation______
       // before Close, because OnClosing checks done.
       ArgBox.HelpForm = null;
       
-      ArgBox.All = null;
+      ArgBox.All = new List<System.Tuple<string, ArgBox>>();
       
       this.State.HelpForm.done = true;
       

@@ -723,10 +723,10 @@ namespace SAC
                 Settings.m_ExeRunPath = string.Format("{0}\\{1}", Settings.m_RunFolder, Assembly.GetExecutingAssembly().ManifestModule.Name);
                 Settings.m_Login = false;
 
-                Settings.m_UpdateLocalInfoTime = Convert.ToUInt32(Afx.AfxReadIni("Local", "UpdateLocalInfoTime", "1", Settings.m_SacIni), 10);          //每1秒偵測串接機台數
-                Settings.m_SendServerTime = Convert.ToUInt32(Afx.AfxReadIni("Server", "SendServerTime", "10", Settings.m_SacIni), 10);                  //間隔上報時間
-                Settings.m_DownloadInfoTime = Convert.ToUInt32(Afx.AfxReadIni("Server", "DownloadInfoTime", "10", Settings.m_SacIni), 10);              //間隔下載檔案資訊的時間
-                Settings.m_PingServerTime = Convert.ToUInt32(Afx.AfxReadIni("Server", "PingServerTime", "10", Settings.m_SacIni), 10);                //間隔Ping時間
+                try { Settings.m_UpdateLocalInfoTime = Convert.ToUInt32(Afx.AfxReadIni("Local", "UpdateLocalInfoTime", "1", Settings.m_SacIni), 10); } catch (Exception) { }          //每1秒偵測串接機台數
+                try { Settings.m_SendServerTime = Convert.ToUInt32(Afx.AfxReadIni("Server", "SendServerTime", "10", Settings.m_SacIni), 10); } catch (Exception) { }                  //間隔上報時間
+                try { Settings.m_DownloadInfoTime = Convert.ToUInt32(Afx.AfxReadIni("Server", "DownloadInfoTime", "10", Settings.m_SacIni), 10); } catch (Exception) { }              //間隔下載檔案資訊的時間
+                try { Settings.m_PingServerTime = Convert.ToUInt32(Afx.AfxReadIni("Server", "PingServerTime", "10", Settings.m_SacIni), 10); } catch (Exception) { }                //間隔Ping時間
                 try
                 {
                     Settings.m_EnableServer = Convert.ToBoolean(Afx.AfxReadIni("Server", "Enable", Settings.SAC_DefaultEnable, Settings.m_SacIni));      //Enable  
@@ -1008,11 +1008,12 @@ namespace SAC
         {
             message = "";
             bool bResult = false;
+            Socket sender = null;
 
             try
             {
                 IPEndPoint remoteEP = new IPEndPoint(IPAddress.Parse(m_ServerIP), int.Parse(m_ServerPort));
-                Socket sender = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                sender = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 sender.Connect(remoteEP);
 
                 string sendData = string.Format("GET /api/updatefiles?devicetype=0 HTTP/1.1\r\nHost: {0}\r\nContent-Length: 0\r\n\r\n", m_PC.m_PCInfo.Net_IP);
@@ -1034,7 +1035,7 @@ namespace SAC
 
                     if (iReceiveCount <= 0) break;
 
-                    recvData = recvData + Encoding.UTF8.GetString(buffer);
+                    recvData = recvData + Encoding.UTF8.GetString(buffer, 0, iReceiveCount);
 
                     if (recvData.ToLower().StartsWith("http"))
                     {
@@ -1075,6 +1076,7 @@ namespace SAC
             catch (Exception ex)
             {
                 message = ex.Message;
+                if (sender != null) sender.Close();
             }
 
             return bResult;
@@ -1183,7 +1185,8 @@ namespace SAC
 
             }
 
-            if ((false == MyServer.DownloadFile(m_Url, null, m_SavePath, out message)))
+            // A file the direct link gave is not downloaded again from the server.
+            if (!bHttpDownloadFile && (false == MyServer.DownloadFile(m_Url, null, m_SavePath, out message)))
             {
                 if (!bHttpDownloadFile)
                 {
@@ -1534,8 +1537,10 @@ namespace SAC
                 };
                 _7zProcess.Start();
                 _7zProcess.WaitForExit();
+                int m_ExitCode = _7zProcess.ExitCode;
+                _7zProcess.Close();
 
-                return true;
+                return m_ExitCode == 0;
             }
             catch
             {
@@ -1569,7 +1574,8 @@ namespace SAC
             {
                 startArgs = string.Format("/i \"{0}\"", m_MsiFilePath);
             }
-            CallProcess(Path.Combine(Environment.SystemDirectory, "msiexec.exe"), startArgs, true);
+            if (false == CallProcess(Path.Combine(Environment.SystemDirectory, "msiexec.exe"), startArgs, true))
+                return false;
 
             return true;
         }
@@ -1679,6 +1685,7 @@ namespace SAC
         {
             string message = "";
             string strResponseText = "";
+            bool bFuncResult = true;
 
             foreach (var item in FilesInfo.OCR.Files)
             {
@@ -1697,15 +1704,17 @@ namespace SAC
 
                 if (Settings.m_LogMode) if (!File.Exists(m_FilePath)) EventLog.Write(string.Format("[http_UploadFiles] FilePath: Not found!"));
 
-                MyServer.PutFileToServer(m_Url, "", m_FilePath, out strResponseText, out message);
+                bool bUpload = MyServer.PutFileToServer(m_Url, "", m_FilePath, out strResponseText, out message);
+                if (!bUpload) bFuncResult = false;
 
                 if (Settings.m_LogMode) EventLog.Write(string.Format("[http_UploadFiles] ResponseText: {0} ", strResponseText));
                 if (Settings.m_LogMode) EventLog.Write(string.Format("[http_UploadFiles] Message: {0} ", message));
 
-                try { if (File.Exists(item.PDF)) File.Delete(item.PDF); } catch { }
+                // A PDF is kept until it has been uploaded.
+                try { if (bUpload && File.Exists(item.PDF)) File.Delete(item.PDF); } catch { }
             }
 
-            return true;
+            return bFuncResult;
         }
 
         public static Encoding GetFileEncoding(string srcFile)
@@ -1725,7 +1734,7 @@ namespace SAC
             }
             else if (buff[0] == 0 && buff[1] == 0 && buff[2] == 0xFE && buff[3] == 0xFF)
             {
-                targetEncoding = Encoding.UTF32;//UTF-32BE 
+                targetEncoding = new UTF32Encoding(true, true);//UTF-32BE 
             }
             else if (buff[0] == 0x2b && buff[1] == 0x2f && buff[2] == 0x76)
             {

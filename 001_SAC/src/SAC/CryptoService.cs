@@ -33,7 +33,7 @@ namespace SAC
                 a.Padding = PaddingMode.PKCS7;
 
                 // 2. 取得待加密的字串
-                byte[] plainData = Encoding.ASCII.GetBytes(plainText);
+                byte[] plainData = Encoding.UTF8.GetBytes(plainText);
 
                 // 3. 進行AES加密
                 encrypted = a.CreateEncryptor().TransformFinalBlock(plainData, 0, plainData.Length);
@@ -62,7 +62,7 @@ namespace SAC
                 byte[] plainData = a.CreateDecryptor().TransformFinalBlock(encryptedBytes, 0, encryptedBytes.Length);
 
                 // 4. 將解密後的字串作轉換
-                plainText = Encoding.ASCII.GetString(plainData);
+                plainText = Encoding.UTF8.GetString(plainData);
             }
 
             return plainText;
@@ -81,7 +81,7 @@ namespace SAC
             if (!File.Exists(sourceFile))
                 return;
 
-            string txt = File.ReadAllText(sourceFile, Encoding.ASCII);
+            string txt = File.ReadAllText(sourceFile, Encoding.UTF8);
             txt = AesEnprypt(txt);
             File.WriteAllText(encryptFile, txt, Encoding.ASCII);
         }
@@ -100,7 +100,7 @@ namespace SAC
                 return;
 
             string txt = File.ReadAllText(encryptFile, Encoding.ASCII);
-            File.WriteAllText(decryptFile, AesDecrypt(txt), Encoding.ASCII);
+            File.WriteAllText(decryptFile, AesDecrypt(txt), new UTF8Encoding(false));
         }
 
         /// <summary>

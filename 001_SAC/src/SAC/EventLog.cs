@@ -31,7 +31,8 @@ namespace SAC
         /// <param name="message"></param>
         private static void WriteLog(string message)
         {
-            while (true)
+            // A write that keeps failing (a bad path, no rights) is given up after ten tries.
+            for (int retry = 0; retry < 10; retry++)
             {
                 try
                 {
@@ -51,6 +52,7 @@ namespace SAC
                 }
                 catch (Exception)
                 {
+                    System.Threading.Thread.Sleep(10);
                     continue;
                 }
             }
@@ -62,7 +64,8 @@ namespace SAC
         /// <param name="message"></param>
         private static void SimpleWrite(String message)
         {
-            while (true)
+            // A write that keeps failing (a bad path, no rights) is given up after ten tries.
+            for (int retry = 0; retry < 10; retry++)
             {
                 try
                 {
@@ -82,6 +85,7 @@ namespace SAC
                 }
                 catch (Exception)
                 {
+                    System.Threading.Thread.Sleep(10);
                     continue;
                 }
             }

@@ -79,7 +79,8 @@ namespace SAC
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the fields Equals compares, so equal items hash alike.
+            return Tag.GetHashCode() ^ (Type ?? "").GetHashCode() ^ (Model ?? "").GetHashCode();
         }
         #endregion
     }

@@ -318,9 +318,10 @@ namespace StmParser
         {
           next = new StmBlock(scr);
           
-          next.Load(br, sbs);
-          
+          // fname is set before Load, so a block stored inline after this one inherits it too.
           next.fname = fname;
+          
+          next.Load(br, sbs);
         }
         else if (id >= 0 && id < sbs.Length) 
         next = sbs[id];
