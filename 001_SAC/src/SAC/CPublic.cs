@@ -1278,7 +1278,8 @@ namespace SAC
 
         public static bool RunSetupFW(string m_ExeFilePath)
         {
-            CallProcess(m_ExeFilePath, "", true);
+            if (false == CallProcess(m_ExeFilePath, "", true))
+                return false;
 
             return true;
         }
@@ -1432,7 +1433,8 @@ namespace SAC
             if (string.IsNullOrEmpty(m_SetupFilePath))
                 return false;
 
-            CallProcess(m_SetupFilePath, "", false);                //安裝
+            if (false == CallProcess(m_SetupFilePath, "", false))                //安裝
+                return false;
             return true;
         }
 
