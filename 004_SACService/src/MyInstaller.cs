@@ -19,7 +19,8 @@ namespace SACService
                 m_Arguments = string.Format("/i \"{0}\"", m_MsiFilePath);
             }
 
-            CallProcess("msiexec", m_Arguments);
+            if (!CallProcess("msiexec", m_Arguments))
+                return false;
 
             return true;
         }
@@ -39,6 +40,10 @@ namespace SACService
                 {
                     int id = process.Id;
                     process.WaitForExit();
+
+                    // 0 is success; 1641 and 3010 are success with a restart started or needed.
+                    if (process.ExitCode != 0 && process.ExitCode != 1641 && process.ExitCode != 3010)
+                        return false;
                 }
             }
             catch

@@ -18,7 +18,8 @@ namespace SACService
         /// <param name="message">Message.</param>
         public static void WriteLog(string message)
         {
-            while (true)
+            // A write that keeps failing (a bad path, no rights) is given up after ten tries.
+            for (int retry = 0; retry < 10; retry++)
             {
                 try
                 {
@@ -38,6 +39,7 @@ namespace SACService
                 }
                 catch
                 {
+                    System.Threading.Thread.Sleep(10);
                     continue;
                 }
                 break;

@@ -4,30 +4,41 @@ namespace SACService
 {
     class MyMsgQueue
     {
+        // The pipe threads add, the queue worker reads and removes, and OnStop clears: every
+        // access takes the list's lock.
         private static List<string> myMessageLists = new List<string>();
 
         public static void Add(string m_Msg)
         {
-            myMessageLists.Add(m_Msg);
+            lock (myMessageLists)
+            {
+                myMessageLists.Add(m_Msg);
+            }
         }
 
         public static string GetFirstData()
         {
-            if (myMessageLists.Count > 0)
+            lock (myMessageLists)
             {
-                return myMessageLists[0];
-            }
-            else
-            {
-                return "";
+                if (myMessageLists.Count > 0)
+                {
+                    return myMessageLists[0];
+                }
+                else
+                {
+                    return "";
+                }
             }
         }
 
         public static void RemoveFirstData()
         {
-            if (myMessageLists.Count > 0)
+            lock (myMessageLists)
             {
-                myMessageLists.RemoveAt(0);
+                if (myMessageLists.Count > 0)
+                {
+                    myMessageLists.RemoveAt(0);
+                }
             }
         }
 
@@ -35,9 +46,12 @@ namespace SACService
         {
             string m_Msg = "\r\n";
 
-            foreach (string msg in myMessageLists)
+            lock (myMessageLists)
             {
-                m_Msg = m_Msg + msg + "\r\n";
+                foreach (string msg in myMessageLists)
+                {
+                    m_Msg = m_Msg + msg + "\r\n";
+                }
             }
 
             return m_Msg;
@@ -45,12 +59,18 @@ namespace SACService
 
         public static int Count()
         {
-            return myMessageLists.Count;
+            lock (myMessageLists)
+            {
+                return myMessageLists.Count;
+            }
         }
 
         public static void Clear()
         {
-            myMessageLists.Clear();
+            lock (myMessageLists)
+            {
+                myMessageLists.Clear();
+            }
         }
     }
 }

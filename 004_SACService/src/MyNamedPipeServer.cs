@@ -74,9 +74,10 @@ namespace SACService
         {
             while (true)
             {
+                NamedPipeServerStream pipeServer = null;
                 try
                 {
-                    NamedPipeServerStream pipeServer =
+                    pipeServer =
                               new NamedPipeServerStream(pipeName,
                                                         PipeDirection.InOut, numThreads);
 
@@ -136,6 +137,7 @@ namespace SACService
                 }
                 catch (System.Exception e)
                 {
+                    if (pipeServer != null) pipeServer.Close();
                     MyLog.WriteLog(String.Format("<Exception> {0} ({1}.{2})", e.Message.ToString(),
                         MethodInfo.GetCurrentMethod().DeclaringType.FullName,
                         MethodInfo.GetCurrentMethod().Name));
@@ -166,6 +168,7 @@ namespace SACService
             }
             catch (System.Exception e)
             {
+                pipeClient.Close();
                 MyLog.WriteLog(String.Format("<Exception> {0} ({1}.{2})", e.Message.ToString(),
                     MethodInfo.GetCurrentMethod().DeclaringType.FullName, MethodInfo.GetCurrentMethod().Name));
             }

@@ -114,17 +114,35 @@ namespace SACService
                     string sExt = Path.GetExtension(sFile);
 
                     MyLog.WriteLog(string.Format("Queue Data1: {0}", sFile));
-                    if (sExt.ToLower() == ".msi")
+                    if (sExt.ToLower() == ".msi" && IsInAppDataPath(sFile))
                     {
                         MyLog.WriteLog("Queue: Installing...");
-                        MyInstaller.RunMsiFile(sFile, true);
-                        MyLog.WriteLog("Queue: Install Finish.");
+                        if (MyInstaller.RunMsiFile(sFile, true))
+                            MyLog.WriteLog("Queue: Install Finish.");
+                        else
+                            MyLog.WriteLog("Queue: Install Failed.");
                     }
                     MyMsgQueue.RemoveFirstData();
                 }
             }
 
             MyLog.WriteLog(">>> Quit MyQueueWorker.");
+        }
+
+        /// <summary>
+        /// Any local user can write to the pipe: only packages inside AppDataPath are installed.
+        /// </summary>
+        private static bool IsInAppDataPath(string sFile)
+        {
+            try
+            {
+                string sFolder = Path.GetFullPath(MyServiceDef.AppDataPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                return Path.GetFullPath(sFile).StartsWith(sFolder, StringComparison.OrdinalIgnoreCase);
+            }
+            catch
+            {
+                return false;
+            }
         }
     }
 }

@@ -69,6 +69,10 @@ public class SACServiceTests : IDisposable
         WaitForLog("Service Init");
         Assert.Contains("AppDataPath: " + m_Dir, Log());
         Assert.Contains("ServiceLogFilePath: " + m_Log, Log());
+
+        // A file where the log's folder should be: the write is given up, not tried for ever.
+        MyLog.LogPath = Path.Combine(m_Log, "Service.log");
+        Assert.True(System.Threading.Tasks.Task.Run(() => MyLog.WriteLog("lost")).Wait(10000));
     }
 
     [Fact]
@@ -84,6 +88,17 @@ public class SACServiceTests : IDisposable
             WaitForLog("Queue: Install Finish.");
             Assert.True(File.Exists(Path.Combine(m_Dir, "Installed", "Driver Setup.msi")));
             Assert.Contains("msiexec /i " + msi + " /quiet", File.ReadAllText(Path.Combine(m_Dir, "stubs.log")));
+
+            // A package outside appdatapath is not installed; one that fails to install says so.
+            string other = Path.Combine(Path.GetTempPath(), "sac-other-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(other);
+            File.WriteAllText(Path.Combine(other, "Other.msi"), "package");
+            Send(Path.Combine(other, "Other.msi"));
+            Send(Path.Combine(m_Dir, "Missing.msi"));
+            WaitForLog("Queue: Install Failed.");
+            Directory.Delete(other, true);
+            Assert.False(File.Exists(Path.Combine(m_Dir, "Installed", "Other.msi")));
+            Assert.DoesNotContain("Other.msi", File.ReadAllText(Path.Combine(m_Dir, "stubs.log")));
 
             Send(Path.Combine(m_Dir, "readme.txt"));
             WaitForLog("Queue Data1: " + Path.Combine(m_Dir, "readme.txt"));
@@ -118,6 +133,21 @@ public class SACServiceTests : IDisposable
         int n = 0;
         for (int i = text.IndexOf(part); i >= 0; i = text.IndexOf(part, i + 1)) n++;
         return n;
+    }
+
+    [Fact]
+    public void QueueKeepsEveryMessageAddedFromSeveralThreads()
+    {
+        MyMsgQueue.Clear();
+        Thread[] threads = new Thread[4];
+        for (int t = 0; t < threads.Length; t++)
+        {
+            threads[t] = new Thread(() => { for (int i = 0; i < 50000; i++) MyMsgQueue.Add("m"); });
+            threads[t].Start();
+        }
+        foreach (Thread t in threads) t.Join();
+        Assert.Equal(200000, MyMsgQueue.Count());
+        MyMsgQueue.Clear();
     }
 
     [Fact]
