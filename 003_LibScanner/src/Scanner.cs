@@ -39,11 +39,13 @@ namespace LibScanner
         //  User Call
         public void Free()
         {
-            // Stops the WMI device-change subscription started in Init; without it events can keep
-            // arriving after the host is done.
+            // Stops the WMI device-change subscription started in Init, unhooks it and releases the
+            // watcher; without it events can keep arriving after the host is done.
             if (watcher != null)
             {
                 watcher.Stop();
+                watcher.EventArrived -= new EventArrivedEventHandler(HandleEvent);
+                watcher.Dispose();
             }
         }
 
@@ -218,6 +220,7 @@ namespace LibScanner
                 m_service.Start();
                 m_service.WaitForStatus(ServiceControllerStatus.Running, m_timeOuts);
             }
+            m_service.Close();
             // Subscribes to every device-change event on the machine; HandleEvent filters by type.
             query = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent");
             watcher = new ManagementEventWatcher();
@@ -228,7 +231,8 @@ namespace LibScanner
         }
 
         /// <summary>
-        /// Runs on a WMI worker thread, not the caller's thread, and does not take m_LockWork.
+        /// Runs on a WMI worker thread, not the caller's thread, and takes m_LockWork while it reads
+        /// and changes the scanner list.
         /// </summary>
         private void HandleEvent(object sender, EventArrivedEventArgs e)
         {
@@ -272,18 +276,21 @@ namespace LibScanner
                         // The one-second pause gives the system time to finish registering the
                         // device before the registry is read.
                         Thread.Sleep(1000);
-                        //  Get Regster Scanner List
-                        CPublic.GetRegScannerList(ref m_ScannerList);
-                        CPublic.GetInstInfo(ref m_ScannerList);
-                        // Only a detected change in the scanner set notifies the host;
-                        // DeviceChangeKey names the scanner that changed.
-                        if (CPublic.CheckDevIsChangeAndReLoad(m_ScannerList, ref DeviceChangeKey))
-                        {   // If Device Arrival or Remove
-                            // No callback is raised once the host is closing.
-                            if (IsReadyClose)
-                                break;
-                            CPublic.UpdateDeviceBootStatus(ref m_ScannerList, DeviceChangeKey);
-                            ScannerCallback("Update Scanner Information.", DeviceChangeKey);
+                        lock (m_LockWork)
+                        {
+                            //  Get Regster Scanner List
+                            CPublic.GetRegScannerList(ref m_ScannerList);
+                            CPublic.GetInstInfo(ref m_ScannerList);
+                            // Only a detected change in the scanner set notifies the host;
+                            // DeviceChangeKey names the scanner that changed.
+                            if (CPublic.CheckDevIsChangeAndReLoad(m_ScannerList, ref DeviceChangeKey))
+                            {   // If Device Arrival or Remove
+                                // No callback is raised once the host is closing.
+                                if (IsReadyClose)
+                                    break;
+                                CPublic.UpdateDeviceBootStatus(ref m_ScannerList, DeviceChangeKey);
+                                ScannerCallback("Update Scanner Information.", DeviceChangeKey);
+                            }
                         }
                     }
                     break;

@@ -71,6 +71,11 @@ namespace System.Management
                 m_Thread.Join();
         }
 
+        public void Dispose()
+        {
+            Stop();
+        }
+
         // Mono shares one handle among all keys of a path, so closing this key would close the
         // caller's too: it is left to the garbage collector.
         private static string DeviceKeys()

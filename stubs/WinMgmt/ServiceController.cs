@@ -36,5 +36,9 @@ namespace System.ServiceProcess
         public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout)
         {
         }
+
+        public void Close()
+        {
+        }
     }
 }

@@ -127,6 +127,22 @@ public class LibScannerTests : IDisposable
         Assert.Equal("Update Scanner Information. GG200_S8", keys[1]);
         Assert.False(m_Scanner.m_ScannerList.ContainsKey("GG200_S8"));
 
+        // A plug while the list is being read is handled once the read is done.
+        Plug("GG200", "S10");
+        Assert.True(got.WaitOne(10000));
+        int reads = 0;
+        bool raisedDuringRead = false;
+        m_Scanner.ScannerCallback = (msg, key) => { raisedDuringRead |= reads == 1; keys.Add(msg + " " + key); got.Set(); };
+        m_Scanner.ScannerDebugCallback = (msg) =>
+        {
+            if (msg == "GG200_S10" && ++reads == 1) { Plug("GG200", "S11"); Thread.Sleep(3000); reads++; }
+        };
+        m_Scanner.m_LogMode = true;
+        m_Scanner.GetScannerList();
+        Assert.True(got.WaitOne(10000));
+        Assert.False(raisedDuringRead);
+        Assert.Equal("Update Scanner Information. GG200_S11", keys[keys.Count - 1]);
+
         m_Scanner.Free();
         Plug("GG200", "S9");
         Assert.False(got.WaitOne(2000));
