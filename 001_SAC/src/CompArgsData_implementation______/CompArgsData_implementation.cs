@@ -310,14 +310,14 @@ namespace CompArgsData_implementation______
     {
       // The preview starts from the current command with the " \"!conf\"" argument removed. The
       // caret is then moved to the end.
-      RichTextBox ZC_ResBox = this.State.HelpForm.ResBox;
+      RichTextBox resBox = this.State.HelpForm.ResBox;
       
       string command = this.State.curr_command;
       
       string[] removed = new string[] { " \"!conf\"" };
       
-      ZC_ResBox.Text = PABCSystem_implementation______.PABCSystem_implementation______.Remove(command, removed);
-      this.State.HelpForm.ResBox.SelectionStart = this.State.HelpForm.ResBox.Text.Length;
+      resBox.Text = PABCSystem_implementation______.PABCSystem_implementation______.Remove(command, removed);
+      resBox.SelectionStart = resBox.Text.Length;
     }
     
     public void OnClosing( object sender, CancelEventArgs e)
