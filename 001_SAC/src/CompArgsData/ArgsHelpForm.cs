@@ -166,37 +166,9 @@ namespace CompArgsData
       Application.Run(handlers.State.HelpForm);
     }
     
-    protected internal RichTextBox ResultBox
-    {
-      get
-      {
-        return this.ResBox;
-      }
-      set
-      {
-        this.ResBox = value;
-      }
-    }
-    
-    protected internal Button RunButtonView
-    {
-      get
-      {
-        return this.RunButton;
-      }
-      set
-      {
-        this.RunButton = value;
-      }
-    }
-    
     protected internal ArgsHelpForm()
     {
       this.InitFields();
-    }
-    
-    static ArgsHelpForm()
-    {
     }
   }
 }

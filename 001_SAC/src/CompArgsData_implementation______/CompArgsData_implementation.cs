@@ -41,10 +41,6 @@ namespace CompArgsData_implementation______
     {
       this.EnsureName();
     }
-    
-    static NameMatcher()
-    {
-    }
   }
   
   /// <summary>
@@ -165,66 +161,6 @@ namespace CompArgsData_implementation______
       PABCSystem_implementation______.PABCSystem_implementation______.alr<System.Tuple<string, ArgBox>>(All, System.Tuple.Create<string, ArgBox>(name, this));
     }
     
-    internal static List<System.Tuple<string, ArgBox>> BoxRegistry
-    {
-      get
-      {
-        return All;
-      }
-      set
-      {
-        All = value;
-      }
-    }
-    
-    protected internal CheckBox CheckControl
-    {
-      get
-      {
-        return this.cb;
-      }
-      set
-      {
-        this.cb = value;
-      }
-    }
-    
-    protected internal static CompArgsData.ArgsHelpForm HelpFormAccessor
-    {
-      get
-      {
-        return HelpForm;
-      }
-      set
-      {
-        HelpForm = value;
-      }
-    }
-    
-    protected internal TextBox TextControl
-    {
-      get
-      {
-        return this.DescrBox;
-      }
-      set
-      {
-        this.DescrBox = value;
-      }
-    }
-    
-    protected internal static List<System.Tuple<string, ArgBox>> BoxesList
-    {
-      get
-      {
-        return All;
-      }
-      set
-      {
-        All = value;
-      }
-    }
-    
     protected internal ArgBox()
     {
       this.Prepare();
@@ -251,10 +187,6 @@ namespace CompArgsData_implementation______
     protected internal SimpleArgBox()
     {
       this.Initialize();
-    }
-    
-    static SimpleArgBox()
-    {
     }
   }
   
@@ -283,10 +215,6 @@ namespace CompArgsData_implementation______
     protected internal CommandState()
     {
       this.EnsureCommand();
-    }
-    
-    static CommandState()
-    {
     }
   }
   
@@ -408,10 +336,6 @@ namespace CompArgsData_implementation______
       this.State.HelpForm.done = true;
       
       this.State.HelpForm.Close();
-    }
-    
-    static HelpFormHandlers()
-    {
     }
   }
 }
