@@ -912,7 +912,7 @@ namespace SAC
 
             bool bFuncResult = true;
 
-            m_JsonContent = JsonConvert.SerializeObject(new MyLogin() { Name = m_ID, Password = m_Password }).ToString();
+            m_JsonContent = JsonConvert.SerializeObject(new MyLogin() { Name = m_ID, Password = m_Password });
 
             try
             {
@@ -1154,7 +1154,7 @@ namespace SAC
                 }
                 catch (Exception ex)
                 {
-                    message = ex.Message.ToString();
+                    message = ex.Message;
                     bFuncResult = false;
                 }
             }
@@ -1479,7 +1479,6 @@ namespace SAC
             {
                 using (Process process = System.Diagnostics.Process.Start(processStartInfo))
                 {
-                    int pid = process.Id;
                     if (waitForExit)
                     {
                         process.WaitForExit();
@@ -1488,7 +1487,7 @@ namespace SAC
             }
             catch (Exception x)
             {
-                if (Settings.m_LogMode) EventLog.Write(string.Format("[AP_CallProcess_ErrLog] {0}", x.Message.ToString()));
+                if (Settings.m_LogMode) EventLog.Write(string.Format("[AP_CallProcess_ErrLog] {0}", x.Message));
                 return false;
             }
 
@@ -1814,7 +1813,7 @@ namespace SAC
             {
                 try
                 {
-                    var obj = Newtonsoft.Json.Linq.JToken.Parse(jsonStr);
+                    Newtonsoft.Json.Linq.JToken.Parse(jsonStr);
                     return true;
                 }
                 catch (Newtonsoft.Json.JsonReaderException jex)

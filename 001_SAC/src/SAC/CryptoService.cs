@@ -124,18 +124,8 @@ namespace SAC
                     a.Mode = CipherMode.CBC;
                     a.Padding = PaddingMode.PKCS7;
 
-                    string b = BitConverter.ToString(plainBytes);
-                    string k = BitConverter.ToString(a.Key);
-                    var kk = keybytes;
-                    var iii = ivbytes;
-                    string i = BitConverter.ToString(a.IV);
-
-                    bool tt = BitConverter.IsLittleEndian;
-
                     // 计算加密后的字符串
                     encrypted = a.CreateEncryptor().TransformFinalBlock(plainBytes, 0, plainBytes.Length);
-                    String e = BitConverter.ToString(encrypted);
-                    string res = Convert.ToBase64String(encrypted);
                 }
             }
 
