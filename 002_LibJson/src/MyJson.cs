@@ -19,9 +19,7 @@ namespace LibJson
             // Reporting code must be ready for a missing string rather than an exception.
             try
             {
-                string convertJson = JsonConvert.SerializeObject(obj);
-
-                return convertJson;
+                return JsonConvert.SerializeObject(obj);
             }
             catch (Exception) { }
 
@@ -48,9 +46,7 @@ namespace LibJson
                 // Any key in the JSON with no matching property name is ignored. Any field whose
                 // key is absent keeps its default: 0 for numbers and null for strings and lists. A
                 // missing value therefore cannot be told apart from a real zero.
-                var convertObject = JsonConvert.DeserializeObject<T>(json);
-
-                return convertObject;
+                return JsonConvert.DeserializeObject<T>(json);
             }
             catch (Exception) { }
 
