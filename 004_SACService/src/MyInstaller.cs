@@ -38,7 +38,6 @@ namespace SACService
             {
                 using (Process process = Process.Start(processStartInfo))
                 {
-                    int id = process.Id;
                     process.WaitForExit();
 
                     // 0 is success; 1641 and 3010 are success with a restart started or needed.

@@ -65,7 +65,7 @@ namespace SACService
             }
             catch (System.Exception e)
             {
-                MyLog.WriteLog(String.Format("<Exception> {0} ({1}.{2})", e.Message.ToString(),
+                MyLog.WriteLog(String.Format("<Exception> {0} ({1}.{2})", e.Message,
                     MethodInfo.GetCurrentMethod().DeclaringType.FullName, MethodInfo.GetCurrentMethod().Name));
             }
         }
@@ -128,7 +128,7 @@ namespace SACService
                         catch (System.Exception e)
                         {
                             pipeServer.Close();
-                            MyLog.WriteLog(String.Format("<Exception> {0} ({1}.{2})", e.Message.ToString(),
+                            MyLog.WriteLog(String.Format("<Exception> {0} ({1}.{2})", e.Message,
                                 MethodInfo.GetCurrentMethod().DeclaringType.FullName,
                                 MethodInfo.GetCurrentMethod().Name));
                         }
@@ -138,7 +138,7 @@ namespace SACService
                 catch (System.Exception e)
                 {
                     if (pipeServer != null) pipeServer.Close();
-                    MyLog.WriteLog(String.Format("<Exception> {0} ({1}.{2})", e.Message.ToString(),
+                    MyLog.WriteLog(String.Format("<Exception> {0} ({1}.{2})", e.Message,
                         MethodInfo.GetCurrentMethod().DeclaringType.FullName,
                         MethodInfo.GetCurrentMethod().Name));
                     Thread.Sleep(5000);
@@ -169,7 +169,7 @@ namespace SACService
             catch (System.Exception e)
             {
                 pipeClient.Close();
-                MyLog.WriteLog(String.Format("<Exception> {0} ({1}.{2})", e.Message.ToString(),
+                MyLog.WriteLog(String.Format("<Exception> {0} ({1}.{2})", e.Message,
                     MethodInfo.GetCurrentMethod().DeclaringType.FullName, MethodInfo.GetCurrentMethod().Name));
             }
         }

@@ -55,7 +55,7 @@ namespace SACService
             }
             catch (System.Exception e)
             {
-                MyLog.WriteLog(String.Format("<Exception> {0} ({1}.{2})", e.Message.ToString(),
+                MyLog.WriteLog(String.Format("<Exception> {0} ({1}.{2})", e.Message,
                     MethodInfo.GetCurrentMethod().DeclaringType.FullName,
                     MethodInfo.GetCurrentMethod().Name));
             }
